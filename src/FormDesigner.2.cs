@@ -5,13 +5,9 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 
-using FormGenerator.DevGui;
 
 using ToolBoxLib;
 using FormDataNameSpace;
-using ActionNameSpace;
-using ControlDataNameSpace;
-using DataColumn;
 
 namespace FormDesigner
 {
@@ -86,7 +82,9 @@ namespace FormDesigner
 
 		private void CheckLicense()
 		{
-			System.Type pT = System.Type.GetTypeFromProgID("FenritorLinkCS.LicCS");
+			System.Type pT = null;
+			try { pT = System.Type.GetTypeFromProgID("FenritorLinkCS.LicCS"); }
+			catch (NotImplementedException) { }	// Mono: COM ProgIDs are not registered here
 			if (pT!=null)
 			{
 				object pO = Activator.CreateInstance(pT);

@@ -10,7 +10,6 @@ using System.IO;
 using ToolBoxLib;
 using FormDataNameSpace;
 using FormDescriptorNameSpace;
-using Connectivity;
 using Dravenex.Windows.Forms;
 using System.Xml.Serialization;
 using FormDesigner.Dialogs;

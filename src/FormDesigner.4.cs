@@ -9,11 +9,7 @@ using FormDataNameSpace;
 using TkxControls;
 
 using Dravenex.Windows.Forms;
-using Dravenex.Windows.Forms.MenuItems;
 using FormGenerator;
-using Dravenex.ToolBox;
-using Dravenex.Serializer;
-using Interop.LabelManager2;
 using FormDesigner.Dialogs;
 using System.Drawing.Drawing2D;
 using System.Xml.Serialization;
@@ -22,7 +18,6 @@ using System.Reflection;
 using System.Diagnostics;
 
 using Dravenex.Windows.Forms.Dialogs;
-using Dravenex.Windows.Forms.ToolBarsExpress;
 
 namespace FormDesigner
 {

@@ -7,22 +7,10 @@ using System.Windows.Forms;
 using System.Diagnostics;
 using System.Reflection;
 using System.Resources;
-using SZL_Types;
-using LABEL_Types;
-using LM_Types;
-using LM_Constants;
 using LabelManager2;
-using FenritorControls;
 using Dravenex;
-using FormData;
-using FormDescriptor;
-using FormSerializer;
 using FormGenerator;
-using ControlToolLib;
-using ControlToolBehavior_Types;
-using ToolBoxConst;
 using ToolBoxLib;
-using CellToolLoader;
 
 
 namespace FormDesigner

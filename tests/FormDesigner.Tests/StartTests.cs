@@ -1,0 +1,38 @@
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace FormDesigner.Tests
+{
+	public class StartTests
+	{
+		[Fact]
+		public void WithoutLicenceTheRefusalIsShownAndTheDesignerCloses()
+		{
+			string Message = null;
+			Designer.Answer(f => { Message = string.Join(" ", Designer.All(f).Select(c => c.Text)) + f.Text; return Designer.Press(f, "OK"); });
+			FormDesigner d = new FormDesigner();
+			d.Show();
+			Application.DoEvents();
+			Assert.Contains("not able to run with this application", Message);
+			Assert.True(d.IsDisposed || !d.Visible);
+			d.Dispose();
+		}
+
+		[Fact]
+		public void BehindTheLicenceTheMainWindowHoldsToolboxGridAndAnEmptyForm()
+		{
+			FormDesigner d = Designer.Open();
+			ToolBoxLib.ToolBox Box = d.ToolBox;
+			Assert.Contains(Box, d.Controls.Cast<Control>());
+			Assert.Equal(12, d.NbControlTool);
+			Assert.Equal("Preview", d.ControlTools[11].Name);
+			Assert.True(d.PropertiesGrid.Visible);
+			Assert.Single(d.MdiChildren);
+			FormDocumentView View = (FormDocumentView)d.MdiChildren[0];
+			Assert.Empty(View.Document.FormDescriptor.FormWindowElement.FormControlElements);
+			Assert.Equal(View.Document.Name, View.Text);
+			d.Dispose();
+		}
+	}
+}
