@@ -30,11 +30,4 @@ namespace FormDesigner
 			throw new NotImplementedException("Files and settings");
 		}
 	}
-
-	/// The snapping grid of a design view.
-	public class SnappingGrid
-	{
-		public bool bSnap;
-		public int Step = 8;
-	}
 }

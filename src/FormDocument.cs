@@ -6,7 +6,7 @@ using FormDescriptorNameSpace;
 namespace FormDesigner
 {
 	/// A form being designed: its descriptor, its view, its file and its save points.
-	public class FormDocument
+	public partial class FormDocument
 	{
 		public static string FilterFile = "Form files (*.xmf)|*.xmf|All files (*.*)|*.*";
 		static int Counter;
@@ -61,16 +61,6 @@ namespace FormDesigner
 			FormDescriptor = (FormDocumentDescriptor)Copy;
 			Designer.HandleFormEvents(FormDescriptor);
 			View.Initialize();
-		}
-
-		public void OpenDocument(string FileName)
-		{
-			throw new NotImplementedException("Files and settings");
-		}
-
-		public void SaveDocument(string FileName)
-		{
-			throw new NotImplementedException("Files and settings");
 		}
 	}
 }

@@ -19,4 +19,11 @@ namespace FormDesigner
 		public void ShowTabOrderTags() { throw new NotImplementedException("Layout"); }
 		public void HideTabOrderTags() { throw new NotImplementedException("Layout"); }
 	}
+
+	/// The snapping grid of a design view.
+	public class SnappingGrid
+	{
+		public bool bSnap;
+		public int Step = 8;
+	}
 }

@@ -10,11 +10,11 @@ namespace FormDesigner.Tests
 		public void WithoutLicenceTheRefusalIsShownAndTheDesignerCloses()
 		{
 			string Message = null;
-			Designer.Answer(f => { Message = string.Join(" ", Designer.All(f).Select(c => c.Text)) + f.Text; return Designer.Press(f, "OK"); });
+			Designer.Answer(f => { Message = f.Text + ": " + Designer.Get(f, "msgbox_text"); return Designer.Press(f, "OK"); });
 			FormDesigner d = new FormDesigner();
 			d.Show();
 			Application.DoEvents();
-			Assert.Contains("not able to run with this application", Message);
+			Assert.StartsWith("Connection: The Product Range of the Label Designer is not able to run with this application.", Message);
 			Assert.True(d.IsDisposed || !d.Visible);
 			d.Dispose();
 		}
