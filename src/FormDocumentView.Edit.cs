@@ -51,6 +51,7 @@ namespace FormDesigner
 				FormDescriptor.Clone(ref Copy, Copied);
 				FormControlElement Element = (FormControlElement)Copy;
 				Element.Name = NewName(Element.Name.TrimEnd("0123456789".ToCharArray()));
+				Element.ZOrder = TopZOrder(1);
 				Elements.Add(Element);
 				AddElementControl(Element);
 				Selection.Add(Element);

@@ -66,7 +66,11 @@ namespace FormDesigner
 			Descriptor.Changed += Descriptor_Changed;
 			Descriptor.FormWindowElement.Window = this;
 			Descriptor.FormWindowElement.UpdateWindowWithFormWindow(Descriptor);
+			System.Collections.Generic.List<FormControlElement> Drawn = new System.Collections.Generic.List<FormControlElement>();
 			foreach (FormControlElement Element in Elements)
+				Drawn.Add(Element);
+			Drawn.Sort((a, b) => a.ZOrder != b.ZOrder ? a.ZOrder.CompareTo(b.ZOrder) : Elements.IndexOf(a).CompareTo(Elements.IndexOf(b)));
+			foreach (FormControlElement Element in Drawn)
 				AddElementControl(Element);
 			ShowSelection();
 		}
@@ -88,6 +92,7 @@ namespace FormDesigner
 			if (!(Element.FormControl is FormDataGrid) && Tool.Type != FormDataNameSpace.ControlType.PictureBox && Tool.Type != FormDataNameSpace.ControlType.WebPicture)
 				((FixedContents)Element.Contents.Value).Text = Element.Name;
 			Element.FormControl.Location = Snap(Location);
+			Element.ZOrder = TopZOrder(1);
 			Elements.Add(Element);
 			AddElementControl(Element);
 			Select(Element, false);

@@ -142,6 +142,8 @@ namespace FormDescriptorNameSpace
 		[Category("CategoryFormElement"), PropertyOrder(1)] public string Name { get; set; }
 		[Category("CategoryFormElement"), PropertyOrder(2)] public Contents Contents { get; set; } = new Contents();
 		[Category("CategoryFormElement"), PropertyOrder(3), TypeConverter(typeof(FormControlConverter))] public FormControl FormControl { get; set; }
+		/// The drawing order: an element with a higher ZOrder is drawn over the others.
+		[Browsable(false)] public int ZOrder { get; set; }
 
 		private Control control;
 		[XmlIgnore, Browsable(false)]
