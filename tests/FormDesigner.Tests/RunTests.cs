@@ -28,11 +28,11 @@ namespace FormDesigner.Tests
 			Add(Form, ControlType.TextBox, "ArticleText", new VariableContents { VariableName = "Article" });
 			((FormDataGrid)Add(Form, ControlType.Vargrid, "Grid", new FixedContents { Text = "Variables" }).FormControl).Datas.Type = TableDatas.TypeDatas.Variables;
 			Add(Form, ControlType.Preview, "Preview", new FixedContents());
-			Action Select = new Action { Name = "ShowSelectPrinterDialog" }, Print = new Action { Name = "Print" };
+			Action Print = new Action { Name = "Print" };
 			Print.CreateDefaultParameters();
 			Print.Parameters[0].Type = QuantityType;
 			Print.Parameters[0].Value = Quantity;
-			((FormButton)Add(Form, ControlType.Button, "SelectPrinterButton", new FixedContents { Text = "Printer" }).FormControl).Actions.Add(Select);
+			((FormButton)Add(Form, ControlType.Button, "SelectPrinterButton", new FixedContents { Text = "Printer" }).FormControl).Actions.Add(new Action { Name = "ShowSelectPrinterDialog" });
 			((FormButton)Add(Form, ControlType.Button, "PrintButton", new FixedContents { Text = "Print" }).FormControl).Actions.Add(Print);
 			Designer.Click(d, "menuItemViewExecution");
 			return Form;
@@ -50,7 +50,6 @@ namespace FormDesigner.Tests
 		}
 
 		static Form RunWindow(FormDesigner d) { return d.MdiChildren.Single(f => !(f is FormDocumentView)); }
-
 		static Control Find(FormDesigner d, string Name) { return Designer.All(RunWindow(d)).Single(c => c.Name == Name); }
 
 		/// Presses a button of the run window and returns what the label engine printed.
@@ -107,8 +106,7 @@ namespace FormDesigner.Tests
 			Designer.Click(d, "menuItemViewDesigner");
 			Assert.Equal(new Form[] { d._ActiveDocument.View }, d.MdiChildren);
 			Assert.True(d._ActiveDocument.View.Visible);
-			object App = d.Connection.GetType().GetField("App", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(d.Connection);
-			Assert.False(((LabelManager2.Application)App).Visible);
+			Assert.False(((LabelManager2.Application)Designer.Get(d.Connection, "App")).Visible);
 			d.Dispose();
 		}
 
