@@ -180,8 +180,6 @@ namespace FormGenerator
 				int Count;
 				if (!int.TryParse(Quantity, out Count) || Count < 1)
 					MessageBox.Show("The print quantity \"" + Quantity + "\" is not a whole number above zero: nothing was printed.", "Print");
-				else if (string.IsNullOrEmpty(Label))
-					MessageBox.Show("No label is attached to the form: nothing was printed.", "Print");
 				else
 					Call("PrintLabel", Label, Form.FormDatas.Variables, Count);
 			}
