@@ -9,24 +9,8 @@ using Xunit;
 
 namespace FormDesigner.Tests
 {
-	public class DesignTests : IDisposable
+	public class DesignTests : DesignerTest
 	{
-		FormDesigner d = Designer.Open();
-		FormDocumentView View { get { return (FormDocumentView)d.ActiveMdiChild; } }
-		FormControlElementCollection Elements { get { return View.Document.FormDescriptor.FormWindowElement.FormControlElements; } }
-
-		public void Dispose() { d.Dispose(); }
-
-		FormControlElement Place(int Tool, int x, int y)
-		{
-			d.ToolBox.ClickItem(0, Tool);
-			Mouse("OnMouseDown", x, y);
-			Mouse("OnMouseUp", x, y);
-			return Elements[Elements.Count - 1];
-		}
-
-		void Mouse(string Handler, int x, int y) { Designer.Call(View, Handler, new MouseEventArgs(MouseButtons.Left, 1, x, y, 0)); }
-
 		/// A click as the element's control receives it: the view takes it.
 		bool ClickControl(FormControlElement e, bool bCtrl)
 		{

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using FormDescriptorNameSpace;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -71,6 +72,33 @@ namespace FormDesigner.Tests
 				foreach (Control g in All(Child))
 					yield return g;
 			}
+		}
+	}
+
+	/// A designer opened behind the licence for one test, with its active view.
+	public class DesignerTest : IDisposable
+	{
+		protected FormDesigner d = Designer.Open();
+		protected FormDocumentView View { get { return (FormDocumentView)d.ActiveMdiChild; } }
+		protected FormControlElementCollection Elements { get { return View.Document.FormDescriptor.FormWindowElement.FormControlElements; } }
+
+		public void Dispose() { d.Dispose(); }
+
+		/// Places an element with a toolbox tool and a click on the view.
+		protected FormControlElement Place(int Tool, int x, int y)
+		{
+			d.ToolBox.ClickItem(0, Tool);
+			Mouse("OnMouseDown", x, y);
+			Mouse("OnMouseUp", x, y);
+			return Elements[Elements.Count - 1];
+		}
+
+		protected void Mouse(string Handler, int x, int y) { Designer.Call(View, Handler, new MouseEventArgs(MouseButtons.Left, 1, x, y, 0)); }
+
+		protected void Toolbar(string Bar, string Handler, int Button)
+		{
+			ToolBar b = (ToolBar)Designer.Get(d, Bar);
+			Designer.Call(d, Handler, b, new ToolBarButtonClickEventArgs(b.Buttons[Button]));
 		}
 	}
 }

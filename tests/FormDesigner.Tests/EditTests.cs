@@ -6,31 +6,14 @@ using Xunit;
 
 namespace FormDesigner.Tests
 {
-	public class EditTests : IDisposable
+	public class EditTests : DesignerTest
 	{
-		FormDesigner d = Designer.Open();
-		FormDocumentView View { get { return (FormDocumentView)d.ActiveMdiChild; } }
-		FormControlElementCollection Elements { get { return View.Document.FormDescriptor.FormWindowElement.FormControlElements; } }
-
-		public void Dispose() { d.Dispose(); }
-
-		FormControlElement Place(int x, int y)
-		{
-			d.ToolBox.ClickItem(0, 2);
-			Designer.Call(View, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
-			return Elements[Elements.Count - 1];
-		}
-
-		void Toolbar(int Button)
-		{
-			ToolBar Bar = (ToolBar)Designer.Get(d, "TbEdit");
-			Designer.Call(d, "TbEdit_ButtonClick", Bar, new ToolBarButtonClickEventArgs(Bar.Buttons[Button]));
-		}
+		void Toolbar(int Button) { Toolbar("TbEdit", "TbEdit_ButtonClick", Button); }
 
 		[Fact]
 		public void CopyPasteAddsMovedCopiesWithNewNamesAlsoToAnotherForm()
 		{
-			FormControlElement Original = Place(10, 10);
+			FormControlElement Original = Place(2, 10, 10);
 			Designer.Click(d, "menuItemCopy");
 			Designer.Click(d, "menuItemPaste");
 			Assert.Equal(2, Elements.Count);
@@ -51,7 +34,7 @@ namespace FormDesigner.Tests
 		[Fact]
 		public void CutRemovesTheSelectionAndPasteBringsItBack()
 		{
-			Place(10, 10);
+			Place(2, 10, 10);
 			Toolbar(1);
 			Assert.Empty(Elements);
 			Assert.Empty(View.Controls);
@@ -62,11 +45,11 @@ namespace FormDesigner.Tests
 		[Fact]
 		public void DeleteByMenuToolbarAndKeyIsUndone()
 		{
-			Place(10, 10);
+			Place(2, 10, 10);
 			Designer.Click(d, "menuItemDelete");
-			Place(10, 10);
+			Place(2, 10, 10);
 			Toolbar(2);
-			Place(10, 10);
+			Place(2, 10, 10);
 			Designer.Call(d, "FormDesigner_KeyDown", d, new KeyEventArgs(Keys.Delete));
 			Assert.Empty(Elements);
 			Designer.Click(d, "menuItemUndo");
@@ -78,7 +61,7 @@ namespace FormDesigner.Tests
 		{
 			Assert.False(View.Document.CanUndo);
 			Designer.Click(d, "menuItemUndo");
-			FormControlElement e = Place(10, 10);
+			FormControlElement e = Place(2, 10, 10);
 			e.FormControl.Location = new Point(50, 60);
 			View.Document.FormDescriptor.FireChangedEvent();
 			Toolbar(5);
@@ -93,7 +76,7 @@ namespace FormDesigner.Tests
 			Designer.Click(d, "menuItemRedo");
 			Assert.Equal(new Point(50, 60), Elements[0].FormControl.Location);
 			Designer.Click(d, "menuItemUndo");
-			Place(30, 30);
+			Place(2, 30, 30);
 			Assert.False(View.Document.CanRedo);
 			Designer.Call(d, "menuItemEdit_Popup", d, EventArgs.Empty);
 			Assert.False(((MenuItem)Designer.Get(d, "menuItemRedo")).Enabled);

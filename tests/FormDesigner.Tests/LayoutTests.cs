@@ -8,31 +8,14 @@ using Xunit;
 
 namespace FormDesigner.Tests
 {
-	public class LayoutTests : IDisposable
+	public class LayoutTests : DesignerTest
 	{
-		FormDesigner d = Designer.Open();
-		FormDocumentView View { get { return (FormDocumentView)d.ActiveMdiChild; } }
-		FormControlElementCollection Elements { get { return View.Document.FormDescriptor.FormWindowElement.FormControlElements; } }
-
-		public void Dispose() { d.Dispose(); }
-
-		FormControlElement Place(int x, int y)
-		{
-			d.ToolBox.ClickItem(0, 2);
-			Designer.Call(View, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
-			return Elements[Elements.Count - 1];
-		}
-
-		void Toolbar(int Button)
-		{
-			ToolBar Bar = (ToolBar)Designer.Get(d, "TbLayout");
-			Designer.Call(d, "TbPlacement_ButtonClick", Bar, new ToolBarButtonClickEventArgs(Bar.Buttons[Button]));
-		}
+		void Toolbar(int Button) { Toolbar("TbLayout", "TbPlacement_ButtonClick", Button); }
 
 		[Fact]
 		public void AlignmentTakesTheEdgeOfTheFirstSelected()
 		{
-			FormControlElement a = Place(40, 10), b = Place(10, 50), c = Place(90, 90);
+			FormControlElement a = Place(2, 40, 10), b = Place(2, 10, 50), c = Place(2, 90, 90);
 			c.FormControl.Size = new Size(40, 40);
 			Designer.Click(d, "menuItemSelectAll");
 			Designer.Click(d, "menuItemAlignLeft");
@@ -47,7 +30,7 @@ namespace FormDesigner.Tests
 		[Fact]
 		public void CenteringAndEqualSpacing()
 		{
-			FormControlElement a = Place(0, 0), b = Place(100, 40), c = Place(300, 80);
+			FormControlElement a = Place(2, 0, 0), b = Place(2, 100, 40), c = Place(2, 300, 80);
 			Designer.Click(d, "menuItemSelectAll");
 			Designer.Click(d, "menuItemSpaceHorizontal");
 			Assert.Equal(new[] { 0, 150, 300 }, new[] { a.FormControl.Location.X, b.FormControl.Location.X, c.FormControl.Location.X });
@@ -62,7 +45,7 @@ namespace FormDesigner.Tests
 		[Fact]
 		public void FrontAndBackOrderIsDrawnAndKeptByUndo()
 		{
-			FormControlElement a = Place(10, 10), b = Place(20, 20);
+			FormControlElement a = Place(2, 10, 10), b = Place(2, 20, 20);
 			Assert.True(View.Controls.GetChildIndex(b.Control) < View.Controls.GetChildIndex(a.Control));
 			Designer.Click(d, "menuItemSelectAll");
 			Designer.Click(d, "menuItemUnSelect");
@@ -83,25 +66,25 @@ namespace FormDesigner.Tests
 			Bar.Buttons[0].Pushed = true;
 			Toolbar(0);
 			Assert.True(View.SnappingGrid.bSnap);
-			Assert.Equal(new Point(16, 24), Place(13, 21).FormControl.Location);
+			Assert.Equal(new Point(16, 24), Place(2, 13, 21).FormControl.Location);
 			Assert.Equal(new Point(8, 8), View.Snap(new Point(11, 5)));
 			Designer.Answer(f => { ((SnappingGridSettingsDlg)f).numericStep.Value = 10; return Designer.Press(f, "OK"); });
 			Designer.Click(d, "menuItemSnappingGrid");
 			Assert.Equal(10, View.SnappingGrid.Step);
-			Assert.Equal(new Point(10, 30), Place(14, 26).FormControl.Location);
+			Assert.Equal(new Point(10, 30), Place(2, 14, 26).FormControl.Location);
 			Designer.Answer(f => { ((SnappingGridSettingsDlg)f).checkSnap.Checked = false; return Designer.Press(f, "Cancel"); });
 			Designer.Click(d, "menuItemSnappingGrid");
 			Assert.True(View.SnappingGrid.bSnap);
 			Bar.Buttons[0].Pushed = false;
 			Toolbar(0);
-			Assert.Equal(new Point(14, 26), Place(14, 26).FormControl.Location);
+			Assert.Equal(new Point(14, 26), Place(2, 14, 26).FormControl.Location);
 		}
 
 		[Fact]
 		public void TabOrderDialogReordersTheElementsWhileTheTagsShowIt()
 		{
-			Place(10, 10);
-			Place(10, 50);
+			Place(2, 10, 10);
+			Place(2, 10, 50);
 			int Tags = 0;
 			Designer.Answer(f =>
 			{

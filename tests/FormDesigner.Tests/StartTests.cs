@@ -26,7 +26,8 @@ namespace FormDesigner.Tests
 			ToolBoxLib.ToolBox Box = d.ToolBox;
 			Assert.Contains(Box, d.Controls.Cast<Control>());
 			Assert.Equal(12, d.NbControlTool);
-			Assert.Equal("Preview", d.ControlTools[11].Name);
+			d.ToolBox.ClickItem(0, 11);
+			Assert.Equal("Preview", d.ToolBox.SelectedItem.Caption);
 			Assert.True(d.PropertiesGrid.Visible);
 			Assert.Single(d.MdiChildren);
 			FormDocumentView View = (FormDocumentView)d.MdiChildren[0];
