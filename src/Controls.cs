@@ -62,7 +62,11 @@ namespace Dravenex.Windows.Forms
 	public class MenuItemEx : MenuItem
 	{
 		private Font font = SystemInformation.MenuFont;
-		public Font Font { get { return font; } set { font = value; } }
+		/// Setting it on a menu bar item has Mono lay the bar out again.
+		public Font Font { get { return font; } set { font = value; if (Parent is MainMenu && Visible) { Visible = false; Visible = true; } } }
+
+		/// Mono measures an owner-drawn item through OnMeasureItem only while a MeasureItem handler is attached.
+		public MenuItemEx() { MeasureItem += delegate { }; }
 
 		bool IsTopLevel { get { return Parent is MainMenu; } }
 
