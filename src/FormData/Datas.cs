@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Collections;
+using System.IO;
 using FormDataNameSpace;
 using PropertyDescriptorNameSpace;
 
@@ -29,9 +30,22 @@ namespace FormDescriptorNameSpace
 		[PropertyOrder(1)] public FileSelect AttachedLabel { get; set; } = new FileSelect();
 		[PropertyOrder(2)] public VariableCollection Variables { get; set; } = new VariableCollection();
 
+		/// Makes the attached label's variables available to the form, with their default values.
 		public void Update(FormDocumentDescriptor Form)
 		{
 			Form.FormDatas = this;
+			foreach (Variable v in GetLabelVariables())
+				if (Variables[v.Name] == null)
+					Variables.Add(v);
+		}
+
+		/// The variables of the attached label, read through the designer's connection.
+		public VariableCollection GetLabelVariables()
+		{
+			object Conn = Connection;
+			if (Conn == null || AttachedLabel == null || !File.Exists(AttachedLabel.Value))
+				return new VariableCollection();
+			return (VariableCollection)Conn.GetType().GetMethod("GetLabelVariables").Invoke(Conn, new object[] { AttachedLabel.Value });
 		}
 	}
 

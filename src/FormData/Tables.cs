@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml.Serialization;
@@ -19,9 +20,13 @@ namespace FormDescriptorNameSpace
 		[PropertyOrder(11)] public ColorSettings SelectionForeColor { get; set; } = new ColorSettings(SystemColors.ActiveCaptionText);
 		[PropertyOrder(12)] public TableDatas Datas { get; set; } = new TableDatas();
 
+		/// Gives the table its default columns: Name and Value for a variables table.
 		public void SetTableDefaultProperties()
 		{
-			throw new NotImplementedException("Variables and the predefined-form wizard");
+			if (Datas.Table is VariablesTableDatas)
+				((VariablesTableDatas)Datas.Table).SetDefaultColumns();
+			else
+				Datas.Table.Columns.Clear();
 		}
 
 		public override void UpdateControl(Control Control, FormControlElement Element, FormDocumentDescriptor Form)
@@ -35,6 +40,15 @@ namespace FormDescriptorNameSpace
 			Grid.HeaderForeColor = HeaderForeColor.GetColor();
 			Grid.SelectionBackColor = SelectionBackColor.GetColor();
 			Grid.SelectionForeColor = SelectionForeColor.GetColor();
+			VariablesTableDatas Variables = Datas.Table as VariablesTableDatas;
+			if (Variables != null && Variables.FromCurrentLabel && Form != null)
+				Variables.FillTable(Form);
+			DataTable Table = new DataTable(Element.Name);
+			foreach (Column c in Datas.Table.Columns)
+				Table.Columns.Add(c.Name);
+			for (int Row = 0; Datas.Table.Columns.Count > 0 && Row < Datas.Table.Columns[0].Items.Count; Row++)
+				Table.Rows.Add(Datas.Table.Columns.ConvertAll(c => (object)((InputColumnItem)c.Items[Row]).Contents.GetText(Form)).ToArray());
+			Grid.DataSource = new DataView(Table) { AllowNew = false };
 		}
 	}
 
@@ -73,16 +87,38 @@ namespace FormDescriptorNameSpace
 
 	public class InputColumnItem
 	{
+		public InputColumnItem() { }
+
+		public InputColumnItem(object Value)
+		{
+			Contents.Type = Value is FixedContents ? Contents.TypeContents.Fixed : Contents.TypeContents.Variable;
+			Contents.Value = Value;
+		}
+
 		public Contents Contents { get; set; } = new Contents();
 	}
 
+	/// A table of the form's variables: their names, and their values to enter.
 	public class VariablesTableDatas : Table
 	{
+		/// True: the rows follow the attached label, filled again each time the grid is shown; false: the rows are kept as they are.
 		public bool FromCurrentLabel { get; set; } = true;
 
+		public void SetDefaultColumns()
+		{
+			Columns = new List<Column> { new Column { Name = "Name" }, new Column { Name = "Value" } };
+		}
+
+		/// A row per variable available to the form.
 		public void FillTable(FormDocumentDescriptor Form)
 		{
-			throw new NotImplementedException("Variables and the predefined-form wizard");
+			Form.FormDatas.Update(Form);
+			SetDefaultColumns();
+			foreach (Variable v in Form.FormDatas.Variables)
+			{
+				Columns[0].Items.Add(new InputColumnItem(new FixedContents { Text = v.Name }));
+				Columns[1].Items.Add(new InputColumnItem(new VariableContents { VariableName = v.Name }));
+			}
 		}
 	}
 }
