@@ -64,6 +64,7 @@ namespace FormDesigner
 			Selection.Clear();
 			Descriptor.Changed -= Descriptor_Changed;
 			Descriptor.Changed += Descriptor_Changed;
+			Descriptor.FormDatas.Update(Descriptor);
 			Descriptor.FormWindowElement.Window = this;
 			Descriptor.FormWindowElement.UpdateWindowWithFormWindow(Descriptor);
 			System.Collections.Generic.List<FormControlElement> Drawn = new System.Collections.Generic.List<FormControlElement>();
