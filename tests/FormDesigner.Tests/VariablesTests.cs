@@ -123,7 +123,10 @@ namespace FormDesigner.Tests
 			Parameter Quantity = ((FormButton)Elements.First(e => e.Name == "PrintButton").FormControl).Actions[0].Parameters[0];
 			Assert.Equal(bOptions ? "Variable PrintQty" : "Fixed 1", Quantity.Type + " " + Quantity.Value);
 			if (!bGrid)
+			{
 				Assert.Equal(new[] { "Product Text", "Weight Text", "Batch Text" }, Names.Where(n => n.EndsWith(" Text")));
+				Assert.Equal("100 g", Elements.First(e => e.Name == "Weight Text").Control.Text);
+			}
 			else
 			{
 				XmlSerializer Xml = new XmlSerializer(typeof(FormDocumentDescriptor));
