@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
@@ -24,10 +23,15 @@ namespace FormDesigner
 		public bool ToolBoxVisible { get; set; } = true;
 		public FontSettings Font { get; set; } = new FontSettings();
 		public List<string> RecentFiles { get; set; } = new List<string>();
+		const int MaxRecentFiles = 8;
 
+		/// Puts a file first in the recent files, once, keeping at most MaxRecentFiles.
 		public void InsertRecentFiles(string FileName)
 		{
-			throw new NotImplementedException("Files and settings");
+			RecentFiles.Remove(FileName);
+			RecentFiles.Insert(0, FileName);
+			if (RecentFiles.Count > MaxRecentFiles)
+				RecentFiles.RemoveRange(MaxRecentFiles, RecentFiles.Count - MaxRecentFiles);
 		}
 	}
 }
