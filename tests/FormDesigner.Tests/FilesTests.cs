@@ -83,8 +83,8 @@ namespace FormDesigner.Tests
 			Assert.Equal("Qty", ((FormButton)e[0].FormControl).Actions[0].Parameters[0].Value);
 			Assert.Equal(Color.Red.ToArgb(), e[1].FormControl.BackColor.GetColor().ToArgb());
 			Assert.Equal("box.lab", Opened.FormDescriptor.FormDatas.AttachedLabel.Value);
-			Assert.Equal(new[] { "Button1", "Label1", "TextBox1" }, Opened.View.Controls.Cast<Control>().Select(c => c.Name));
-			Assert.Equal("3", Opened.View.Controls[2].Text);
+			Assert.Equal(new[] { "TextBox1", "Label1", "Button1" }, Opened.View.Controls.Cast<Control>().Select(c => c.Name));
+			Assert.Equal("3", Opened.View.Controls[0].Text);
 			d.Dispose();
 		}
 
