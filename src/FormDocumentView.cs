@@ -97,6 +97,7 @@ namespace FormDesigner
 			Elements.Add(Element);
 			AddElementControl(Element);
 			Select(Element, false);
+			ShowSelection();
 			Descriptor.FireChangedEvent();
 			return Element;
 		}

@@ -36,6 +36,7 @@ namespace FormDesigner.Tests
 				Assert.Equal(new Point(10 + i * 5, 20), e.FormControl.Location);
 				Assert.Same(View, e.Control.Parent);
 				Assert.Same(e, View.Selection[0]);
+				Assert.Same(e, d.PropertiesGrid.SelectedObject);
 				Assert.Equal(-1, d.ToolBox.SelectedItemIndex);
 			}
 			Assert.Equal("Label2", Place(0, 5, 5).Name);
