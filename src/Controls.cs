@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace FormDesigner
@@ -44,6 +45,8 @@ namespace FormDesigner
 
 		public bool IsPlaced() { return Dock != DockStyle.None; }
 
+		protected override void OnFontChanged(EventArgs e) { base.OnFontChanged(e); Title.Height = Math.Max(18, Font.Height + 4); }
+
 		protected override void OnMouseDown(MouseEventArgs e) { DragStart = e.Location; base.OnMouseDown(e); }
 
 		protected override void OnMouseMove(MouseEventArgs e)
@@ -62,8 +65,22 @@ namespace Dravenex.Windows.Forms
 	public class MenuItemEx : MenuItem
 	{
 		private Font font = SystemInformation.MenuFont;
-		/// Setting it on a menu bar item has Mono lay the bar out again.
-		public Font Font { get { return font; } set { font = value; if (Parent is MainMenu && Visible) { Visible = false; Visible = true; } } }
+		/// Setting it on a menu bar item has Mono lay the bar out again; showing an item shows its sub-items, so the hidden ones are hidden again.
+		public Font Font
+		{
+			get { return font; }
+			set
+			{
+				font = value;
+				if (!(Parent is MainMenu) || !Visible)
+					return;
+				MenuItem[] Hidden = MenuItems.Cast<MenuItem>().Where(Item => !Item.Visible).ToArray();
+				Visible = false;
+				Visible = true;
+				foreach (MenuItem Item in Hidden)
+					Item.Visible = false;
+			}
+		}
 
 		/// Mono measures an owner-drawn item through OnMeasureItem only while a MeasureItem handler is attached.
 		public MenuItemEx() { MeasureItem += delegate { }; }

@@ -22,20 +22,20 @@ namespace FormDesigner.Dialogs
 			labelFont.SetBounds(12, 30, 250, 30);
 			labelFont.BorderStyle = BorderStyle.Fixed3D;
 			labelFont.TextAlign = ContentAlignment.MiddleLeft;
-			ShowFont(Settings.Font.GetFont());
-			Button buttonFont = new Button { Text = "&Font...", Bounds = new Rectangle(272, 33, 76, 24) };
+			Button buttonFont = new Button { Text = "&Font...", Bounds = new Rectangle(272, 33, 76, 24), Anchor = AnchorStyles.Top | AnchorStyles.Right };
 			buttonFont.Click += delegate
 			{
 				FontDialog dlg = new FontDialog { Font = SelectedFont };
 				if (dlg.ShowDialog(this) == DialogResult.OK)
 					ShowFont(dlg.Font);
 			};
-			Button buttonOK = new Button { Text = "OK", DialogResult = DialogResult.OK, Bounds = new Rectangle(192, 76, 76, 24) };
+			Button buttonOK = new Button { Text = "OK", DialogResult = DialogResult.OK, Bounds = new Rectangle(192, 76, 76, 24), Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
 			buttonOK.Click += delegate { Settings.Font.SetFont(SelectedFont); };
-			Button buttonCancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Bounds = new Rectangle(272, 76, 76, 24) };
+			Button buttonCancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Bounds = new Rectangle(272, 76, 76, 24), Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
 			Controls.AddRange(new Control[] { new Label { Text = "Designer font:", Bounds = new Rectangle(12, 10, 250, 18) }, labelFont, buttonFont, buttonOK, buttonCancel });
 			AcceptButton = buttonOK;
 			CancelButton = buttonCancel;
+			ShowFont(Settings.Font.GetFont());
 		}
 
 		void ShowFont(Font Font)
@@ -43,6 +43,8 @@ namespace FormDesigner.Dialogs
 			SelectedFont = Font;
 			labelFont.Font = Font;
 			labelFont.Text = Font.Name + ", " + Font.SizeInPoints + " pt";
+			labelFont.Size = new Size(Math.Max(250, labelFont.PreferredWidth + 4), Math.Max(30, labelFont.PreferredHeight + 4));
+			ClientSize = new Size(labelFont.Right + 98, labelFont.Bottom + 50);
 		}
 	}
 }

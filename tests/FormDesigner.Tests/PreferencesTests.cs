@@ -18,11 +18,15 @@ namespace FormDesigner.Tests
 		public void FontPickedInPreferencesIsAppliedToWindowGridAndMenusAndKept()
 		{
 			FormDesigner d = Designer.Open();
-			Font Chosen = new Font(FontFamily.GenericSerif, 11f, FontStyle.Bold);
+			Font Chosen = new Font(FontFamily.GenericSerif, 20f, FontStyle.Bold);
 			MenuItem View = (MenuItem)Designer.Get(d, "menuItemView");
 			int Width = (int)Designer.Get(View, "Width");
-			Designer.Answer(f => f is Preferences && ((((Preferences)f).SelectedFont = Chosen) != null) && Designer.Press(f, "OK"));
+			Label Sample = null;
+			Designer.Answer(f => f is Preferences && Designer.Call(f, "ShowFont", Chosen) == null && (Sample = (Label)Designer.Get(f, "labelFont")) != null && Designer.Press(f, "OK"));
 			Designer.Click(d, "menuItemViewPreferences");
+			Assert.True(Sample.Height >= Sample.PreferredHeight);
+			Assert.False(((MenuItem)Designer.Get(d, "menuItemCurrentForms")).Visible);
+			Assert.True(Designer.All(d).OfType<Label>().Single(l => l.Text == "Properties").Height >= Chosen.Height);
 			Assert.Equal(Chosen, d.Font);
 			Assert.Equal(Chosen, d.PropertiesGrid.Font);
 			Assert.Equal(Chosen, ((MenuItemEx)Designer.Get(d, "menuItemAbout")).Font);
@@ -72,7 +76,7 @@ namespace FormDesigner.Tests
 		}
 
 		[Fact]
-		public void Language2FromTheLabelEngineGivesAFrenchUserInterface()
+		public void Language2FromTheLabelEngineGivesTheFrenchUICulture()
 		{
 			string Old = Environment.GetEnvironmentVariable("LABELMANAGER2_LANGUAGE");
 			CultureInfo OldCulture = Thread.CurrentThread.CurrentUICulture;
