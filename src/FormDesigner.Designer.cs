@@ -122,6 +122,18 @@ namespace FormDesigner
 				Menu = mainMenu;
 		}
 
+		/// Mono raises MdiChildActivate only from Activate() or when a child is shown: a view tells its activation and its closing here.
+		internal void OnViewActivate(FormDocumentView View, bool bClosed)
+		{
+			if (bClosed && View != ActiveView)
+				return;
+			ActiveView = bClosed ? null : View;
+			ActiveDocument = bClosed ? null : View.Document;
+			if (bClosed)
+				PropertiesGrid.SelectedObject = null;
+			UpdateAll();
+		}
+
 		private MenuItemEx NewMenuItem(string Text, EventHandler Popup, params MenuItem[] Items)
 		{
 			MenuItemEx Item = new MenuItemEx();

@@ -33,6 +33,7 @@ namespace FormDesigner
 			Designer.HandleFormEvents(FormDescriptor);
 			SavePoint();
 			SavedPoint = CurrentPoint;
+			FormDataNameSpace.SharedDatas.FormDesigner = Designer;
 			View = new FormDocumentView(this);
 			View.MdiParent = Designer;
 			View.Show();

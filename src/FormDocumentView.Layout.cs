@@ -159,7 +159,7 @@ namespace FormDesigner
 		public void HideTabOrderTags()
 		{
 			foreach (OrderTagBox Tag in OrderTags)
-				Controls.Remove(Tag);
+				Tag.Dispose();
 			OrderTags = new OrderTagBox[0];
 		}
 

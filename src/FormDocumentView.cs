@@ -59,7 +59,12 @@ namespace FormDesigner
 		/// Shows the form window and every element of the descriptor, the last element in front.
 		public void Initialize()
 		{
+			Control[] Old = new Control[Controls.Count];
+			Controls.CopyTo(Old, 0);
 			Controls.Clear();
+			foreach (Control c in Old)
+				if (ElementOf(c) == null)
+					c.Dispose();
 			Trackers.Clear();
 			Selection.Clear();
 			Descriptor.Changed -= Descriptor_Changed;
@@ -67,11 +72,7 @@ namespace FormDesigner
 			Descriptor.FormDatas.Update(Descriptor);
 			Descriptor.FormWindowElement.Window = this;
 			Descriptor.FormWindowElement.UpdateWindowWithFormWindow(Descriptor);
-			System.Collections.Generic.List<FormControlElement> Drawn = new System.Collections.Generic.List<FormControlElement>();
-			foreach (FormControlElement Element in Elements)
-				Drawn.Add(Element);
-			Drawn.Sort((a, b) => a.ZOrder != b.ZOrder ? a.ZOrder.CompareTo(b.ZOrder) : Elements.IndexOf(a).CompareTo(Elements.IndexOf(b)));
-			foreach (FormControlElement Element in Drawn)
+			foreach (FormControlElement Element in Elements.DrawingOrder())
 				AddElementControl(Element);
 			ShowSelection();
 		}
@@ -199,7 +200,7 @@ namespace FormDesigner
 		public void CreateFrameTrackerControls()
 		{
 			foreach (Control t in Trackers)
-				Controls.Remove(t);
+				t.Dispose();
 			Trackers.Clear();
 			foreach (FormControlElement e in Selection)
 				for (int i = 0; i < 9; i++)
@@ -239,6 +240,7 @@ namespace FormDesigner
 			Designer.PropertiesGrid.PropertyValueChanged -= PropertiesGrid_PropertyValueChanged;
 			Designer.PropertiesGrid.PropertyValueChanged += PropertiesGrid_PropertyValueChanged;
 			Designer.PropertiesGrid.SelectedObject = GridObject;
+			Designer.OnViewActivate(this, false);
 		}
 
 		protected override void OnClosed(EventArgs e)
@@ -246,6 +248,7 @@ namespace FormDesigner
 			Application.RemoveMessageFilter(this);
 			if (Designer.PropertiesGrid != null)
 				Designer.PropertiesGrid.PropertyValueChanged -= PropertiesGrid_PropertyValueChanged;
+			Designer.OnViewActivate(this, true);
 			base.OnClosed(e);
 		}
 
@@ -264,10 +267,12 @@ namespace FormDesigner
 			if (m.Msg >= 0x200)
 			{
 				Point p = PointToClient(Target.PointToScreen(new Point((short)((long)m.LParam & 0xFFFF), (short)(((long)m.LParam >> 16) & 0xFFFF))));
-				MouseKeys = ((long)m.WParam & 8) != 0 ? Keys.Control : Keys.None;
 				MouseEventArgs e = new MouseEventArgs(m.Msg == 0x200 ? MouseButtons : m.Msg <= 0x203 ? MouseButtons.Left : MouseButtons.Right, 1, p.X, p.Y, 0);
-				if (m.Msg == 0x201 || m.Msg == 0x204)
+				if (m.Msg == 0x201 || m.Msg == 0x203 || m.Msg == 0x204 || m.Msg == 0x206)
+				{
+					MouseKeys = ((long)m.WParam & 8) != 0 ? Keys.Control : Keys.None;
 					OnMouseDown(e);
+				}
 				else if (m.Msg == 0x200)
 					OnMouseMove(e);
 				else if (m.Msg == 0x202 || m.Msg == 0x205)

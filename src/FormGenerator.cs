@@ -51,15 +51,14 @@ namespace FormGenerator
 				Form.FormWindowElement.Window = Window;
 				Form.FormWindowElement.UpdateWindowWithFormWindow(Form);
 				FormControlElementCollection Elements = Form.FormWindowElement.FormControlElements;
-				for (int i = 0; i < Elements.Count; i++)
+				foreach (FormControlElement Element in Elements.DrawingOrder())
 				{
-					Control Control = Elements[i].FormControl.CreateControl();
-					Elements[i].FormControl.UpdateControl(Control, Elements[i], Form);
-					Control.TabIndex = i;
-					Bind(Control, Elements[i]);
+					Control Control = Element.FormControl.CreateControl();
+					Element.FormControl.UpdateControl(Control, Element, Form);
+					Control.TabIndex = Elements.IndexOf(Element);
+					Bind(Control, Element);
 					Window.Controls.Add(Control);
-					if (Control is GroupBox)
-						Control.SendToBack();
+					Control.BringToFront();
 				}
 				RefreshPreviews();
 			}
@@ -71,11 +70,11 @@ namespace FormGenerator
 
 			private void Bind(Control Control, FormControlElement Element)
 			{
-				if (Element.FormControl.Type == ControlType.Preview)
+				if (Element.FormControl.Type == ControlType.Preview || Element.FormControl.Type == ControlType.WebPicture)
 					Previews.Add((PictureBox)Control);
 				else if (Element.FormControl.Type == ControlType.Button)
 					Control.Click += delegate { RunActions(((FormButton)Element.FormControl).Actions); };
-				else if (Element.FormControl.Type == ControlType.Vargrid && ((FormDataGrid)Element.FormControl).Datas.Type == TableDatas.TypeDatas.Variables)
+				else if (Element.FormControl is FormDataGrid && ((FormDataGrid)Element.FormControl).Datas.Type == TableDatas.TypeDatas.Variables)
 					((DataGrid)Control).DataSource = VariableTable(((FormDataGrid)Element.FormControl).Datas.Table);
 				Variable v = Var(Element.Contents);
 				if (v == null)

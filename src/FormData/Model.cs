@@ -134,6 +134,16 @@ namespace FormDescriptorNameSpace
 		public void Insert(int index, FormControlElement value) { List.Insert(index, value); }
 		public void Remove(FormControlElement value) { List.Remove(value); }
 		public int IndexOf(FormControlElement value) { return List.IndexOf(value); }
+
+		/// The elements from back to front: by ZOrder, then in their order.
+		public System.Collections.Generic.List<FormControlElement> DrawingOrder()
+		{
+			System.Collections.Generic.List<FormControlElement> Drawn = new System.Collections.Generic.List<FormControlElement>();
+			foreach (FormControlElement Element in List)
+				Drawn.Add(Element);
+			Drawn.Sort((a, b) => a.ZOrder != b.ZOrder ? a.ZOrder.CompareTo(b.ZOrder) : IndexOf(a).CompareTo(IndexOf(b)));
+			return Drawn;
+		}
 	}
 
 	[TypeConverter(typeof(CustomExpandableObjectConverter))]
@@ -187,7 +197,7 @@ namespace FormDescriptorNameSpace
 			}
 		}
 
-		[PropertyOrder(2), XmlElement(typeof(FixedContents)), XmlElement(typeof(VariableContents))]
+		[PropertyOrder(2), XmlElement(typeof(FixedContents)), XmlElement(typeof(VariableContents)), TypeConverter(typeof(CustomExpandableObjectConverter))]
 		public object Value { get; set; } = new FixedContents();
 
 		/// The text shown: the fixed text, or the value of the variable.

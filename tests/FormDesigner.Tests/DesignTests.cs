@@ -11,14 +11,14 @@ namespace FormDesigner.Tests
 {
 	public class DesignTests : DesignerTest
 	{
-		/// A click as the element's control receives it: the view takes it.
-		bool ClickControl(FormControlElement e, bool bCtrl)
+		/// A mouse message as the element's control receives it: the view takes it.
+		bool Send(FormControlElement e, int Msg, bool bCtrl)
 		{
-			Message m = Message.Create(e.Control.Handle, 0x201, (IntPtr)(bCtrl ? 9 : 1), (IntPtr)(3 << 16 | 3));
-			bool bTaken = View.PreFilterMessage(ref m);
-			Mouse("OnMouseUp", e.Control.Left + 3, e.Control.Top + 3);
-			return bTaken;
+			Message m = Message.Create(e.Control.Handle, Msg, (IntPtr)(bCtrl ? 9 : 1), (IntPtr)(3 << 16 | 3));
+			return View.PreFilterMessage(ref m);
 		}
+
+		bool ClickControl(FormControlElement e, bool bCtrl) { return Send(e, 0x201, bCtrl) & Send(e, 0x202, bCtrl); }
 
 		void GridEdited() { Designer.Call(d.PropertiesGrid, "OnPropertyValueChanged", new PropertyValueChangedEventArgs(null, null)); }
 
@@ -72,9 +72,11 @@ namespace FormDesigner.Tests
 			Assert.Equal(2, View.Selection.Count);
 			int Changes = 0;
 			View.Document.FormDescriptor.Changed += delegate { Changes++; };
-			Mouse("OnMouseDown", 15, 15);
-			Mouse("OnMouseMove", 25, 45);
-			Mouse("OnMouseUp", 25, 45);
+			Control Tracker = (Control)((ArrayList)Designer.Get(View, "Trackers"))[0];
+			Send(a, 0x203, false);
+			Mouse("OnMouseMove", 23, 43);
+			Mouse("OnMouseUp", 23, 43);
+			Assert.True(Tracker.IsDisposed);
 			Assert.Equal(new Point(20, 40), a.FormControl.Location);
 			Assert.Equal(new Point(110, 40), b.FormControl.Location);
 			Assert.Equal(1, Changes);
@@ -99,6 +101,10 @@ namespace FormDesigner.Tests
 			a.FormControl.BackColor.SetColor(Color.Red);
 			GridEdited();
 			Assert.Equal(Color.Red.ToArgb(), a.Control.BackColor.ToArgb());
+			PropertyDescriptor Value = TypeDescriptor.GetConverter(a.Contents).GetProperties(a.Contents)["Value"];
+			Value.Converter.GetProperties(a.Contents.Value)["Text"].SetValue(a.Contents.Value, "Total");
+			GridEdited();
+			Assert.Equal("Total", a.Control.Text);
 
 			Mouse("OnMouseDown", 300, 250);
 			((FormSelection)d.PropertiesGrid.SelectedObject).FormWindow.Title = "Order";

@@ -65,6 +65,7 @@ namespace FormDesigner.Tests
 			e.FormControl.Location = new Point(50, 60);
 			View.Document.FormDescriptor.FireChangedEvent();
 			Toolbar(5);
+			Assert.True(e.Control.IsDisposed);
 			Assert.Equal(new Point(10, 10), Elements[0].FormControl.Location);
 			Assert.Equal(new Point(10, 10), Elements[0].Control.Location);
 			Assert.Empty(View.Selection);

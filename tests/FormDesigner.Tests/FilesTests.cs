@@ -125,12 +125,15 @@ namespace FormDesigner.Tests
 		public void AFileGivenAtStartOpens()
 		{
 			FormDesigner d = Designer.Open();
-			Fill(d);
+			Fill(d).FormDescriptor.FormDatas.AttachedLabel.Value = NewFile("shop.lab");
+			File.WriteAllText(d._ActiveDocument.FormDescriptor.FormDatas.AttachedLabel.Value, "Lot=L7");
 			string FileName = Save(d, "start.xmf");
 			d.Dispose();
+			SharedDatas.FormDesigner = null;
 			d = Designer.Open(FileName);
 			Assert.Equal(FileName, ((FormDocumentView)d.MdiChildren.Single()).Document.FileName);
 			Assert.Equal(3, d.MdiChildren[0].Controls.Count);
+			Assert.Equal("L7", d._ActiveDocument.FormDescriptor.FormDatas.Variables["Lot"].Value);
 			d.Dispose();
 		}
 
@@ -144,6 +147,9 @@ namespace FormDesigner.Tests
 			d.OpenDocument(FileName);
 			Assert.Equal(2, d.MdiChildren.Length);
 			Assert.Same(View, d.ActiveMdiChild);
+			FormDocumentView Other = (FormDocumentView)d.MdiChildren.Single(v => v != View);
+			Designer.Call(Other, "OnActivated", EventArgs.Empty);
+			Assert.Same(Other.Document, d._ActiveDocument);
 			d.Dispose();
 		}
 
@@ -161,6 +167,7 @@ namespace FormDesigner.Tests
 			Assert.Equal(Answer == "Yes", File.Exists(FileName + ".xmf"));
 			Assert.Equal(Answer == "Cancel", d.MdiChildren.Contains(Doc.View));
 			Assert.Equal(Answer != "Yes", Doc.IsModified);
+			Assert.Equal(Answer == "Cancel", d._ActiveDocument != null);
 			d.Dispose();
 		}
 

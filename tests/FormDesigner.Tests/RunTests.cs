@@ -26,8 +26,10 @@ namespace FormDesigner.Tests
 			Form.FormDatas.Variables.Add(new Variable { Name = "Article", Value = "A1" });
 			Form.FormDatas.Variables.Add(new Variable { Name = "PrintQty", Value = PrintQty });
 			Add(Form, ControlType.TextBox, "ArticleText", new VariableContents { VariableName = "Article" });
-			((FormDataGrid)Add(Form, ControlType.Vargrid, "Grid", new FixedContents { Text = "Variables" }).FormControl).Datas.Type = TableDatas.TypeDatas.Variables;
-			Add(Form, ControlType.Preview, "Preview", new FixedContents());
+			FormControlElement Grid = Add(Form, ControlType.DataGrid, "Grid", new FixedContents { Text = "Variables" });
+			((FormDataGrid)Grid.FormControl).Datas.Type = TableDatas.TypeDatas.Variables;
+			Grid.ZOrder = 1;
+			Add(Form, ControlType.WebPicture, "Preview", new FixedContents());
 			Action Print = new Action { Name = "Print" };
 			Print.CreateDefaultParameters();
 			Print.Parameters[0].Type = QuantityType;
@@ -73,6 +75,7 @@ namespace FormDesigner.Tests
 			Assert.False(d._ActiveDocument.View.Visible);
 			Assert.Equal(new object[] { "Run", ViewPlace, new Size(420, 260) }, new object[] { Run.Text, Run.Location, Run.ClientSize });
 			Assert.Equal(new[] { "ArticleText", "Grid", "Preview", "SelectPrinterButton", "PrintButton" }, Run.Controls.Cast<Control>().OrderBy(c => c.TabIndex).Select(c => c.Name));
+			Assert.Equal(new[] { "Grid", "PrintButton", "SelectPrinterButton", "Preview", "ArticleText" }, Run.Controls.Cast<Control>().Select(c => c.Name));
 			Assert.Equal("A1", Find(d, "ArticleText").Text);
 			DataTable Grid = (DataTable)((DataGrid)Find(d, "Grid")).DataSource;
 			Assert.Equal(new[] { "Article=A1", "PrintQty=2" }, Grid.Rows.Cast<DataRow>().Select(r => r[0] + "=" + r[1]));
