@@ -77,10 +77,12 @@ namespace FormDesigner
             return dName;
         }
 
+        private System.Drawing.Icon icon;
         public int GetIcon(bool bBigIcon)
         {
             System.Resources.ResourceManager rm = new System.Resources.ResourceManager(typeof(FormDesigner));
-            System.Drawing.Icon icon = (System.Drawing.Icon)rm.GetObject("$this.Icon");
+            if (icon == null)
+                icon = (System.Drawing.Icon)rm.GetObject("$this.Icon");
             return icon.Handle.ToInt32();
         }
     }

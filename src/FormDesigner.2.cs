@@ -373,6 +373,9 @@ namespace FormDesigner
 				default:
 					return Win32.CallWindowProc(defaultWndProc,hwnd,msg,wparam,lparam);
 				case Win32.WM_DESTROY:
+					if (hashtableMenu[hwnd] != null)
+						foreach (Bitmap Shadow in (Bitmap[])hashtableMenu[hwnd])
+							Shadow.Dispose();
 					hashtableMenu.Remove(hwnd);
 					return Win32.CallWindowProc(defaultWndProc,hwnd,msg,wparam,lparam);
 
@@ -414,7 +417,7 @@ namespace FormDesigner
 				new Rectangle(1, 0,
 				(int)Graph.VisibleClipBounds.Width - 7,(int)Graph.VisibleClipBounds.Height - 5);
 
-			if(FirstDrawMenu)
+			if(!hashtableMenu.ContainsKey(hWnd))
 			{
 				Win32.RECT ScreenRect=new Win32.RECT();
 				Win32.GetWindowRect(hWnd,ref ScreenRect );
@@ -426,12 +429,14 @@ namespace FormDesigner
 					IntPtr dcff=Gff.GetHdc();
 					Win32.BitBlt(dcff,0,0,b.Width,b.Height,dcScreen,WindowLoc.X  + rectShadow.Right+1,WindowLoc.Y+ rectShadow.Top,Win32.SRCCOPY);//int SRCCOPY = 13369376 = 0x00CC0020
 					Gff.ReleaseHdc(dcff);
+					Gff.Dispose();
 	
 					Bitmap d=new Bitmap(rectShadow.Width + 1, shadowDepth+1) ;
 					Gff=Graphics.FromImage(d);
 					dcff=Gff.GetHdc();
 					Win32.BitBlt(dcff,0,0,d.Width,d.Height,dcScreen,WindowLoc.X  + rectShadow.Left,WindowLoc.Y+ rectShadow.Bottom+1,Win32.SRCCOPY);//int SRCCOPY = 13369376 = 0x00CC0020
 					Gff.ReleaseHdc(dcff);
+					Gff.Dispose();
 					Win32.ReleaseDC( IntPtr.Zero, dcScreen ) ;
 					hashtableMenu.Add(hWnd,new Bitmap[]{b,d});
 				}
@@ -439,10 +444,11 @@ namespace FormDesigner
 			Graph.DrawImage(((Bitmap[])(hashtableMenu[hWnd]))[0],rectShadow.Right+1,rectShadow.Top);
 			Graph.DrawImage(((Bitmap[])(hashtableMenu[hWnd]))[1],rectShadow.Left,rectShadow.Bottom+1);
 			
-			Graph.DrawRectangle(new Pen(Color.FromArgb(102,102,102)),rectShadow);
+			using (Pen Border = new Pen(Color.FromArgb(102,102,102)))
+				Graph.DrawRectangle(Border,rectShadow);
 			
-			Graph.DrawLine(new Pen(SystemColors.ControlLightLight),new Point(rectShadow.Left + 1, rectShadow.Top + 1),new Point(rectShadow.Right - 1, rectShadow.Top + 1));
-			Graph.DrawLine(new Pen(SystemColors.ControlLightLight),new Point(rectShadow.Left + 1, rectShadow.Bottom - 1),new Point(rectShadow.Right - 1, rectShadow.Bottom - 1));
+			Graph.DrawLine(SystemPens.ControlLightLight,new Point(rectShadow.Left + 1, rectShadow.Top + 1),new Point(rectShadow.Right - 1, rectShadow.Top + 1));
+			Graph.DrawLine(SystemPens.ControlLightLight,new Point(rectShadow.Left + 1, rectShadow.Bottom - 1),new Point(rectShadow.Right - 1, rectShadow.Bottom - 1));
 
 			
 			for (int i = 0; i < shadowDepth+0; i++)
@@ -453,8 +459,11 @@ namespace FormDesigner
 				Point p3 = new Point(rectShadow.Right + i + 1, rectShadow.Top + 1 + i);
 				Point p4 = new Point(rectShadow.Right + i + 1, rectShadow.Bottom +  + i);
 
-				Graph.DrawLine(new Pen(col), p1, p2);
-				Graph.DrawLine(new Pen(col),p3,p4);
+				using (Pen Shade = new Pen(col))
+				{
+					Graph.DrawLine(Shade, p1, p2);
+					Graph.DrawLine(Shade,p3,p4);
+				}
 			}
 		}
 

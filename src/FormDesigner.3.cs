@@ -30,7 +30,8 @@ namespace FormDesigner {
 			int nZoneSpacing = 30;
 			int nButtonSpacing = 30;
 
-			Graphics graphics = Graphics.FromImage(new Bitmap(100,100));
+			Bitmap Surface = new Bitmap(100,100);
+			Graphics graphics = Graphics.FromImage(Surface);
 			TextBox textBox = new TextBox();
 			textBox.Font = Description.Font;
 			Size TextBoxSize = textBox.Size;
@@ -113,7 +114,8 @@ namespace FormDesigner {
 			else {
 				int nIndex = Description.Label.LastIndexOf('\\');
 				strTitle = Description.Label.Substring(nIndex+1);
-				strTitle = strTitle.Substring(0,strTitle.LastIndexOf('.'));
+				if(strTitle.LastIndexOf('.') >= 0)
+					strTitle = strTitle.Substring(0,strTitle.LastIndexOf('.'));
 			}
 			((FixedContents)element.Contents.Value).Text = strTitle;
 			element.FormControl.Location = new Point(0, 0);
@@ -317,6 +319,10 @@ namespace FormDesigner {
 				#endregion
 			}
 			#endregion
+			graphics.Dispose();
+			Surface.Dispose();
+			textBox.Dispose();
+			LabelFont.Dispose();
 
 			ActiveView.Initialize();
 

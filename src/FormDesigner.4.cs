@@ -399,9 +399,8 @@ namespace FormDesigner
 			{
 				XmlSerializer xmlSerializer = new XmlSerializer(typeof(DesignerSettings));
 
-				TextReader textReader = new StreamReader(file);
-				DesignerSettings = (DesignerSettings)xmlSerializer.Deserialize(textReader);
-				textReader.Close();
+				using (TextReader textReader = new StreamReader(file))
+					DesignerSettings = (DesignerSettings)xmlSerializer.Deserialize(textReader);
 
 				Location = DesignerSettings.Location;
 				Size = DesignerSettings.Size;
@@ -521,7 +520,7 @@ namespace FormDesigner
 
 				try
 				{
-					Font Bfont = new Font(Font, FontStyle.Bold);
+					new Font(Font, FontStyle.Bold).Dispose();
 					PropertiesGrid.Font = Font;
 				}
 				catch (Exception)
@@ -572,11 +571,12 @@ namespace FormDesigner
 				LinearGradientBrush LGBrush = new LinearGradientBrush(this.ClientRectangle, Color.FromArgb(64, 64, 64), Color.FromArgb(210, 210, 210), 45, true);
 				
 				e.Graphics.FillRectangle(LGBrush, ((Control) sender).ClientRectangle);
+				LGBrush.Dispose();
 
                 if (ActiveView != null && ActiveView.bMiniature && ActiveView.WindowState == FormWindowState.Minimized)
 				{
 					
-					e.Graphics.DrawRectangle(new Pen(Color.Black), 0, 690, MdiClient.ClientRectangle.Width, 100);
+					e.Graphics.DrawRectangle(Pens.Black, 0, 690, MdiClient.ClientRectangle.Width, 100);
 					Bitmap bm = ActiveView.Preview;
 					ActiveView.Visible = false;
 					bm = Rot(bm);
@@ -603,6 +603,8 @@ namespace FormDesigner
 		
 			Graphics g = Graphics.FromImage(img);
 			g.FillRectangle(LGB, MdiClient.ClientRectangle);
+			g.Dispose();
+			LGB.Dispose();
 
 			double al = Math.PI / 6.0;
 			int width = (int)(img.Width * Math.Cos(al) / (1 + img.Width * Math.Sin(al) / k));

@@ -217,14 +217,14 @@ namespace FormDesigner
 							}
 
 							// get accessor
-							System.Reflection.Emit.MethodBuilder get = objectFCWrapper.DefineMethod("Get", System.Reflection.MethodAttributes.Public, desc.PropertyType, new System.Type[]{});
+							System.Reflection.Emit.MethodBuilder get = objectFCWrapper.DefineMethod("Get" + desc.Name, System.Reflection.MethodAttributes.Public, desc.PropertyType, new System.Type[]{});
 							ilGenerator = get.GetILGenerator();
 							ilGenerator.Emit(System.Reflection.Emit.OpCodes.Ldarg_0);
 							ilGenerator.Emit(System.Reflection.Emit.OpCodes.Ldfld, fbProperty);
 							ilGenerator.Emit(System.Reflection.Emit.OpCodes.Ret);
 
 							// set accessor
-							System.Reflection.Emit.MethodBuilder set = objectFCWrapper.DefineMethod("Set", System.Reflection.MethodAttributes.Public | System.Reflection.MethodAttributes.Virtual, null, new System.Type[]{desc.PropertyType});
+							System.Reflection.Emit.MethodBuilder set = objectFCWrapper.DefineMethod("Set" + desc.Name, System.Reflection.MethodAttributes.Public | System.Reflection.MethodAttributes.Virtual, null, new System.Type[]{desc.PropertyType});
 							ilGenerator = set.GetILGenerator();
 							ilGenerator.Emit(System.Reflection.Emit.OpCodes.Ldarg_0);
 							ilGenerator.Emit(System.Reflection.Emit.OpCodes.Ldarg_1);

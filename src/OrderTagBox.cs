@@ -41,9 +41,10 @@ namespace FormDesigner
 			SizeF size = e.Graphics.MeasureString(textTag, Font);
 
 			this.Size = new Size((int)size.Width, (int)size.Height);
-			LinearGradientBrush brush = new LinearGradientBrush(this.ClientRectangle, BeginColor, EndColor, System.Drawing.Drawing2D.LinearGradientMode.Horizontal);
-			e.Graphics.FillRectangle(brush, this.ClientRectangle);
-			e.Graphics.DrawString(textTag, Font, new SolidBrush(TextColor), 0, 0);
+			using (LinearGradientBrush brush = new LinearGradientBrush(this.ClientRectangle, BeginColor, EndColor, System.Drawing.Drawing2D.LinearGradientMode.Horizontal))
+				e.Graphics.FillRectangle(brush, this.ClientRectangle);
+			using (SolidBrush TextBrush = new SolidBrush(TextColor))
+				e.Graphics.DrawString(textTag, Font, TextBrush, 0, 0);
 		}
 	}
 

@@ -25,7 +25,8 @@ namespace FormDesigner
 				{
 					foreach (string asmName in LocalizedAssembliesNames)
 						if (asm.GetName().Name == asmName)
-							asm.GetSatelliteAssembly(System.Threading.Thread.CurrentThread.CurrentUICulture);
+							try { asm.GetSatelliteAssembly(System.Threading.Thread.CurrentThread.CurrentUICulture); }
+							catch (Exception) { }
 				}
 			}
 			catch (Exception)

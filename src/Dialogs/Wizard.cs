@@ -47,16 +47,16 @@ namespace FormDesigner.Dialogs
 			Button Browse = new Button { Text = "...", Bounds = new Rectangle(286, 27, 30, 22) };
 			Browse.Click += delegate
 			{
-				OpenFileDialog Dlg = new OpenFileDialog { Filter = "Labels (*.lab)|*.lab|All files (*.*)|*.*" };
-				if (Dlg.ShowDialog(this) == DialogResult.OK)
-					textLabel.Text = Dlg.FileName;
+				using (OpenFileDialog Dlg = new OpenFileDialog { Filter = "Labels (*.lab)|*.lab|All files (*.*)|*.*" })
+					if (Dlg.ShowDialog(this) == DialogResult.OK)
+						textLabel.Text = Dlg.FileName;
 			};
 			Button FontButton = new Button { Text = "Font...", Bounds = new Rectangle(10, 97, 75, 23) };
 			FontButton.Click += delegate
 			{
-				FontDialog Dlg = new FontDialog { Font = SelectedFont };
-				if (Dlg.ShowDialog(this) == DialogResult.OK)
-					SetFont(Dlg.Font);
+				using (FontDialog Dlg = new FontDialog { Font = SelectedFont })
+					if (Dlg.ShowDialog(this) == DialogResult.OK)
+						SetFont(Dlg.Font);
 			};
 			textLabel.TextChanged += delegate { ReadLabel(); };
 			AddPage("Label file and form name", new Label { Text = "Label file:", Bounds = new Rectangle(10, 10, 300, 16) }, textLabel, Browse,

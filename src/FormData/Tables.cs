@@ -66,6 +66,8 @@ namespace FormDescriptorNameSpace
 				type = value;
 				if (value == TypeDatas.Variables && !(Table is VariablesTableDatas))
 					Table = new VariablesTableDatas();
+				else if (value == TypeDatas.None && Table is VariablesTableDatas)
+					Table = new Table();
 			}
 		}
 

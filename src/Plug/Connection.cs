@@ -31,8 +31,8 @@ namespace Plug
 		public void PrintLabel(string LabelFile, VariableCollection Variables, int Quantity)
 		{
 			LabelManager2.Document Doc = Open(LabelFile, Variables);
-			Doc.PrintDocument(App.ActivePrinterName, Quantity);
-			Doc.Close();
+			try { Doc.PrintDocument(App.ActivePrinterName, Quantity); }
+			finally { Doc.Close(); }
 		}
 
 		public bool SelectPrinter() { return App.ShowPrinterDialog(); }

@@ -1,7 +1,9 @@
 using System;
 using System.Collections;
 using System.ComponentModel;
+using System.Data;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using FormDataNameSpace;
 using FormDescriptorNameSpace;
@@ -113,12 +115,22 @@ namespace FormDesigner.Tests
 
 			Designer.Click(d, "menuItemSelectAll");
 			object Shown = View.MultipleSelection.Selection.GetType().GetProperty("FormControl").GetValue(View.MultipleSelection.Selection, null);
+			Assert.Equal(Shown.GetType().GetMethods().Length, Shown.GetType().GetMethods().Select(m => m.ToString()).Distinct().Count());
 			Shown.GetType().GetProperty("Location").SetValue(Shown, new Point(15, 20), null);
 			GridEdited();
 			Assert.Equal(new Point(15, 20), a.FormControl.Location);
 			Assert.Equal(new Point(15, 60), b.FormControl.Location);
 			Assert.Equal(new Point(15, 60), b.Control.Location);
 			Assert.Equal(Color.Red.ToArgb(), a.FormControl.BackColor.GetColor().ToArgb());
+
+			FormControlElement Grid = Place(8, 10, 100);
+			View.Document.FormDescriptor.FormDatas.Variables.Add(new Variable { Name = "Lot", Value = "L7" });
+			foreach (TableDatas.TypeDatas Type in new[] { TableDatas.TypeDatas.Variables, TableDatas.TypeDatas.None })
+			{
+				((FormDataGrid)Grid.FormControl).Datas.Type = Type;
+				GridEdited();
+			}
+			Assert.Empty((DataView)((DataGrid)Grid.Control).DataSource);
 		}
 
 		[Fact]
